@@ -55,7 +55,8 @@ namespace AbcExplorer {
         public int FreeLibEntries {
             get {
                 int first = UfdDos ? 16 : 8, free = 0;
-                for (int lba = first; lba < first + TotalLibEntries / 15; lba++)
+                // LBA 8–15, or 16–31.
+                for (int lba = first; lba < 2 * first; lba++)
                     for (int e = 1; e < 16; e++)
                         if (_data[lba * 256 + e * 16] == 0xFF) free++;
                 return free;
